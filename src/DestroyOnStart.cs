@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class DestroyOnStart : MonoBehaviour {
+
+    void Start ()
+    {
+        // Removes the whole object, not just this component.
+        Destroy(gameObject);
+    }
+}
