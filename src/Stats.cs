@@ -25,7 +25,7 @@ public class Stats
     public int bestScore;
     public Dictionary<string, int> data = new Dictionary<string, int>();
     
-    public static readonly string[] names = new string[]{HEALTH, COOLDOWN, REWARD, DURATION, SPEED, PROTECTION, LIFE_PICK, MAGNET, DYNAMITE, POWER_UP};
+    public static readonly string[] names = new string[]{HEALTH, REWARD, COOLDOWN, DURATION, SPEED, PROTECTION, LIFE_PICK, MAGNET, DYNAMITE, POWER_UP};
     /// <summary>
     /// Indexed by level: level 0 costs 10 and level 4 costs 1500. The -1 at level 5 marks the top,
     /// so levels stay within 0..5.
