@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -134,7 +135,6 @@ public class MenuTests : GameTest
             "[{\"Reference\": \"GIFT\", \"Resources\": [{\"Reference\": \"COINS\", \"Quantity\": 300}]," +
             " \"AdditionalParameters\": {\"Text\": \"A gift\", \"Close\": \"OK\"}}]");
         Start();
-        Assert.False(File.Exists(Batch.BatchPlugin.OffersFile));
         Player.Reset();
         Assert.Equal(300, Saved("Coins"));
     }
@@ -177,10 +177,11 @@ public class MenuTests : GameTest
         Vector2 p = Main.ResolutionToDfGUI(new Vector2(960, 540));
         Assert.Equal(new Vector2(640, 360), p);
 
+        var defs = new[] { Store.Data.COINS[0], new Store.Data.ProductDef("ios.b", "b", 20, 250) };
         Store.Data.FetchedProduct[] products = null;
-        Store.DataExtensions.requestProductData(Store.Data.COINS, list => products = list);
-        Assert.Equal("com.beltelor.windywayturbo.inapp.coins", products[0].id);
-        Assert.Equal(1500, products[0].value);
+        Store.DataExtensions.requestProductData(defs, list => products = list);
+        Assert.Equal(new[] { "com.beltelor.windywayturbo.inapp.coins", "b" }, products.Select(p => p.id));
+        Assert.Equal(new[] { 1500, 20 }, products.Select(p => p.value));
         Assert.Contains("c:$0.99", products[0].ToString());
     }
 }

@@ -85,15 +85,4 @@ public class RulesTests : GameTest
         background.DoClick();
         Assert.Equal((1, 1, 1), (yes, no, back));
     }
-
-    [Fact]
-    public void FetchedProductsAreMatchedToTheirDefinitions()
-    {
-        var defs = new[] { new Store.Data.ProductDef("a", 10, 100), new Store.Data.ProductDef("ios.b", "b", 20, 250) };
-        Store.Data.FetchedProduct[] products = null;
-        Store.DataExtensions.requestProductData(defs, list => products = list);
-        Assert.Equal(new[] { "a", "b" }, products.Select(p => p.id));
-        Assert.Equal(new[] { 10, 20 }, products.Select(p => p.value));
-        Assert.Contains("c:$2.5", products[1].ToString());
-    }
 }

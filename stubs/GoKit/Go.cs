@@ -3,7 +3,7 @@ using System;
 using System.Collections;
 using UnityEngine;
 
-public enum GoEaseType { Linear, SineInOut }
+public enum GoEaseType { SineInOut }
 
 public class GoTweenConfig
 {

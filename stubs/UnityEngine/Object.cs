@@ -69,7 +69,6 @@ namespace UnityEngine
         }
 
         public bool activeSelf { get { return active; } }
-        public GameObject gameObject { get { return this; } }
 
         internal bool activeInHierarchy
         {

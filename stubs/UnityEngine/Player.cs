@@ -39,7 +39,7 @@ namespace UnityEngine
         {
             Time.deltaTime = step * Time.timeScale;
             Time.time += Time.deltaTime;
-            MonoBehaviour[] live = Live();
+            MonoBehaviour[] live = All().Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<MonoBehaviour>()).Where(b => b.enabled).ToArray();
             foreach (MonoBehaviour b in live.Where(b => !b.started))
             {
                 b.started = true;
@@ -48,8 +48,8 @@ namespace UnityEngine
             foreach (MonoBehaviour b in live)
                 if (Alive(b)) Call(b, "Update");
             if (Time.timeScale > 0)
-                foreach (MonoBehaviour b in Live())
-                    if (b.started) Call(b, "FixedUpdate");
+                foreach (MonoBehaviour b in live)
+                    if (Alive(b)) Call(b, "FixedUpdate");
             foreach (Coroutine co in coroutines.ToList())
                 if (coroutines.Contains(co) && Alive(co.owner) && co.Ready())
                     co.Step();
@@ -67,11 +67,6 @@ namespace UnityEngine
         {
             for (int i = 0; i < seconds / step; i++)
                 Frame();
-        }
-
-        private static MonoBehaviour[] Live()
-        {
-            return All().Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<MonoBehaviour>()).Where(b => b.enabled).ToArray();
         }
 
         private static bool Alive(MonoBehaviour b) { return !b.destroyed && b.enabled && b.gameObject.activeInHierarchy; }
@@ -299,9 +294,9 @@ namespace UnityEngine
         public Color color = Color.white;
     }
 
+    /// <summary>There is no sound.</summary>
     public class AudioSource : Behaviour
     {
-        public bool isPlaying;
-        public void Play() { isPlaying = true; }
+        public void Play() { }
     }
 }

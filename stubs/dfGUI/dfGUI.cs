@@ -6,11 +6,7 @@ using UnityEngine;
 public delegate void MouseEventHandler(dfControl control, dfMouseEventArgs mouseEvent);
 public delegate void PropertyChangedEventHandler<T>(dfControl control, T value);
 
-public class dfMouseEventArgs
-{
-    public readonly dfControl Source;
-    public dfMouseEventArgs(dfControl source) { Source = source; }
-}
+public class dfMouseEventArgs { }
 
 public class dfControl : MonoBehaviour
 {
@@ -74,7 +70,7 @@ public class dfControl : MonoBehaviour
     {
         if (!Shown)
             return;
-        var args = new dfMouseEventArgs(this);
+        var args = new dfMouseEventArgs();
         for (dfControl c = this; c != null; c = c.Parent)
             if (c.Click != null)
                 c.Click(c, args);
