@@ -41,10 +41,11 @@ namespace UnityEngine
             Time.time += Time.deltaTime;
             MonoBehaviour[] live = All().Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<MonoBehaviour>()).Where(b => b.enabled).ToArray();
             foreach (MonoBehaviour b in live.Where(b => !b.started))
-            {
-                b.started = true;
-                Call(b, "Start");
-            }
+                if (Alive(b))
+                {
+                    b.started = true;
+                    Call(b, "Start");
+                }
             foreach (MonoBehaviour b in live)
                 if (Alive(b)) Call(b, "Update");
             if (Time.timeScale > 0)
