@@ -267,7 +267,8 @@ public class Main : MonoBehaviour
 		stats.SaveState();
         RemoveScreen();
         currentScreen = new Views.EndScreen(root, onStart,()=>onChar(charNum),onPlay,stats, distance, coins);
-        LORVARELGame.instance.ads.onSuccess((a)=>a.showInterstitial());
+        if(!stats.adFree)
+            LORVARELGame.instance.ads.onSuccess((a)=>a.showInterstitial());
         gameCount++;
     }
 

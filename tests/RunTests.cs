@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -12,12 +14,19 @@ public class RunTests : GameTest
         Click("Play");
     }
 
-    [Fact]
-    public void RunEndsByItselfOnTheEndScreenAndSaves()
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void RunEndsByItselfOnTheEndScreenAndSaves(bool adFree)
     {
+        Save("AdFree", adFree ? 1 : 0);
         StartRun();
         Assert.Equal("Pause", Text("Back"));
+        var log = new StringWriter();
+        Console.SetOut(log);
         Player.Run(60);
+        Console.SetOut(new StreamWriter(Console.OpenStandardOutput()) { AutoFlush = true });
+        Assert.Equal(!adFree, log.ToString().Contains("[ads] interstitial"));
         Assert.Equal("Retry", Text("Retry"));
         int distance = int.Parse(Text("Distance").Split(' ')[0]);
         Assert.True(distance > 100);
