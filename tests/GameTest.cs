@@ -50,6 +50,16 @@ public abstract class GameTest
         Player.Run(0.1f);
     }
 
+    /// <summary>What the game prints while act runs.</summary>
+    protected static string Printed(System.Action act)
+    {
+        var log = new StringWriter();
+        System.Console.SetOut(log);
+        act();
+        System.Console.SetOut(new StreamWriter(System.Console.OpenStandardOutput()) { AutoFlush = true });
+        return log.ToString();
+    }
+
     protected static int Saved(string key) { return PlayerPrefs.GetInt(key, 0); }
 
     protected static void Save(string key, int value)

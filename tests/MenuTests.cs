@@ -27,11 +27,7 @@ public class MenuTests : GameTest
         Back();
         Assert.Null(Shown("Char 1"));
 
-        var log = new StringWriter();
-        Console.SetOut(log);
-        Click("Exit");
-        Console.SetOut(new StreamWriter(Console.OpenStandardOutput()) { AutoFlush = true });
-        Assert.Equal(!adFree, log.ToString().Contains("[ads] interstitial"));
+        Assert.Equal(!adFree, Printed(() => Click("Exit")).Contains("[ads] interstitial"));
         Assert.Equal("Do you really want to quit?", Text("Text"));
         Click("No");
         Assert.Null(Shown("Text"));

@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -22,11 +20,7 @@ public class RunTests : GameTest
         Save("AdFree", adFree ? 1 : 0);
         StartRun();
         Assert.Equal("Pause", Text("Back"));
-        var log = new StringWriter();
-        Console.SetOut(log);
-        Player.Run(60);
-        Console.SetOut(new StreamWriter(Console.OpenStandardOutput()) { AutoFlush = true });
-        Assert.Equal(!adFree, log.ToString().Contains("[ads] interstitial"));
+        Assert.Equal(!adFree, Printed(() => Player.Run(60)).Contains("[ads] interstitial"));
         Assert.Equal("Retry", Text("Retry"));
         int distance = int.Parse(Text("Distance").Split(' ')[0]);
         Assert.True(distance > 100);
