@@ -145,6 +145,6 @@ class PatternManager
         }
 		Difficulty d = patterns[difficulty][UnityEngine.Random.Range(0, patterns[difficulty].Count)];
 		// Consecutive patterns are separated by a gap of 15*spacing.
-		LoadPattern(d, (float)lastPatternEnd + 15*spacing);
+		LoadPattern(d, lastPatternEnd + 15*spacing);
     }
 }

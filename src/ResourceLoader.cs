@@ -12,7 +12,7 @@ public class ResourceLoader
     {
         if (!gameObjects.ContainsKey(name))
         {
-            gameObjects[name] = (GameObject)Resources.Load<GameObject>(name);
+            gameObjects[name] = Resources.Load<GameObject>(name);
         }
         GameObject obj = Object.Instantiate(gameObjects[name]) as GameObject;
         if (parent != null)
@@ -26,7 +26,7 @@ public class ResourceLoader
     {
         if (!gameObjects.ContainsKey(name))
         {
-            gameObjects[name] = (GameObject)Resources.Load<GameObject>(name);
+            gameObjects[name] = Resources.Load<GameObject>(name);
         }
         return Object.Instantiate(gameObjects[name],position,rotation) as GameObject;
     }

@@ -18,7 +18,7 @@ namespace Views
 
         protected BaseScreen(dfControl root, string containerName, Action doBack)
         {
-            _container = ((GameObject) (UnityEngine.GameObject) UnityEngine.Object.Instantiate(Resources.Load("Views/"+containerName))).GetComponent<dfPanel>();
+            _container = ((GameObject) UnityEngine.Object.Instantiate(Resources.Load("Views/"+containerName))).GetComponent<dfPanel>();
             root.AddControl(container);
             container.RelativePosition = Vector2.zero;
             container.Size = new Vector2(root.Width, root.Height);
