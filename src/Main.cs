@@ -78,8 +78,8 @@ public class Main : MonoBehaviour
             }
         }
         //loading views
-        UnityEngine.Object[] resArray1 = Resources.LoadAll("Views");
-        foreach (UnityEngine.Object res in resArray1)
+        UnityEngine.Object[] viewArray = Resources.LoadAll("Views");
+        foreach (UnityEngine.Object res in viewArray)
         {
             UnityEngine.Object obj = UnityEngine.Object.Instantiate(res);
             
