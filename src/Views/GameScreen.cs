@@ -26,6 +26,8 @@ namespace Views {
     internal readonly List<GameObject> listOfAll = new List<GameObject>();
     private readonly PatternManager patternManager;
     private readonly GameObject player;
+    private readonly dfLabel distanceLabel, coinsLabel;
+    private readonly dfSprite healthBar, powerBar;
     private readonly float startTime;
     private bool ended;
 
@@ -45,6 +47,10 @@ namespace Views {
       startTime = Time.time;
 
       container.Find<dfButton>("Power").Click += delegate { PowerClicked(); };
+      distanceLabel = container.Find<dfLabel>("Distance");
+      coinsLabel = container.Find<dfLabel>("Coins");
+      healthBar = container.Find<dfSprite>("Health");
+      powerBar = container.Find<dfSprite>("Power Bar");
       Refresh();
     }
 
@@ -139,10 +145,10 @@ namespace Views {
     }
 
     private void Refresh() {
-      container.Find<dfLabel>("Distance").Text = Distance() + " M";
-      container.Find<dfLabel>("Coins").Text = coins.ToString();
-      container.Find<dfSprite>("Health").FillAmount = Math.Max(0f, hp) / stats.GetMaxHp();
-      container.Find<dfSprite>("Power Bar").FillAmount = power;
+      distanceLabel.Text = Distance() + " M";
+      coinsLabel.Text = coins.ToString();
+      healthBar.FillAmount = Math.Max(0f, hp) / stats.GetMaxHp();
+      powerBar.FillAmount = power;
     }
 
     /// <summary>
