@@ -75,7 +75,7 @@ namespace UnityEngine
         private static void Call(MonoBehaviour b, string method)
         {
             MethodInfo m = b.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-            if (m != null && m.GetParameters().Length == 0 && !b.destroyed)
+            if (m != null && m.GetParameters().Length == 0)
                 m.Invoke(b, null);
         }
 
